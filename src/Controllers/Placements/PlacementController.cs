@@ -52,7 +52,7 @@ namespace ObleNex.Controllers.Placements
                 if (m_sleepUntil > DateTime.UtcNow)
                 {
                     Instrumentation.LogMessage($"Placement {m_placementModel.Name} is sleeping...", nameof(LoadAd));
-                    DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
+                    DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
                     return false;
                 }
 
@@ -60,7 +60,7 @@ namespace ObleNex.Controllers.Placements
                 // bundles the code falls through to the response checks.
                 if (m_creativeBundleList.GetReadyBundleCount() == 1)
                 {
-                    DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs(true, m_placementModel.Name));
+                    DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs(true, m_placementModel.Name));
                     Instrumentation.LogWarning("{0} already has an ad bundle loaded.", nameof(LoadAd));
                     return true;
                 }
@@ -79,13 +79,13 @@ namespace ObleNex.Controllers.Placements
             }
             catch (Exception e)
             {
-                DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
+                DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
                 Instrumentation.LogException(e, nameof(LoadAd));
                 return false;
             }
         }
 
-        public async Task<DalbeLioPlayInfo> PlayAd(AdConfig adConfig, DalbeLioPlayInfo info)
+        public async Task<DravatorAdPlayInfo> PlayAd(AdConfig adConfig, DravatorAdPlayInfo info)
         {
             try
             {
@@ -94,7 +94,7 @@ namespace ObleNex.Controllers.Placements
                 if (m_creativeBundleList.GetReadyBundleCount() <= 0)
                 {
                     ResetAdResponse();
-                    DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs(false, m_placementModel.Name));
+                    DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs(false, m_placementModel.Name));
                     info.Success = false;
                     info.ErrorMessage = $"{m_placementModel.Name} doesn't have any bundles to play!";
                     Instrumentation.LogWarning(info.ErrorMessage, nameof(PlayAd));
@@ -119,7 +119,7 @@ namespace ObleNex.Controllers.Placements
                     // still read its ids.
                     CurrentDisplayAdController = new DisplayAdController(bundleController.FolderName, m_adResponse.TemplateType, m_placementModel.IsIncentivized, this, m_adResponse, adConfig);
                     ResetAdResponse();
-                    DalbeLios.NotifyAdStart(this, new AdStartEventArgs(m_adResponse.EventId, PlacementName, m_adResponse.CampaignId, m_adResponse.CreativeId));
+                    DravatorAds.NotifyAdStart(this, new AdStartEventArgs(m_adResponse.EventId, PlacementName, m_adResponse.CampaignId, m_adResponse.CreativeId));
                 }
                 else
                 {
@@ -134,7 +134,7 @@ namespace ObleNex.Controllers.Placements
                 if (m_creativeBundleList.GetReadyBundleCount() <= 0)
                 {
                     ResetAdResponse();
-                    DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs(false, m_placementModel.Name));
+                    DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs(false, m_placementModel.Name));
                 }
                 return info;
             }
@@ -168,7 +168,7 @@ namespace ObleNex.Controllers.Placements
                 }
                 if (response.Status != 200)
                 {
-                    DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
+                    DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
                     Instrumentation.LogError("Didn't get ad part response - got network error", nameof(RequestController_RequestComplete));
                     ResetAdResponse();
                     return;
@@ -182,7 +182,7 @@ namespace ObleNex.Controllers.Placements
                 {
                     Instrumentation.LogError($"Bad response from /ads for {m_placementModel.Name}!", nameof(RequestController_RequestComplete));
                     ResetAdResponse();
-                    DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
+                    DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
                     return;
                 }
                 // A positive sleep time from the server blocks LoadAd; for example 300 seconds
@@ -191,7 +191,7 @@ namespace ObleNex.Controllers.Placements
                 {
                     ResetAdResponse();
                     Instrumentation.LogWarning($"Sleep code for {m_placementModel.Name}; Reason: {parser.GetSleepReason()}!", nameof(RequestController_RequestComplete));
-                    DalbeLios.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
+                    DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
                     return;
                 }
                 m_adResponse.Parse(parser);

@@ -26,7 +26,7 @@ namespace ObleNex.Controllers.Placements
             return true;
         }
 
-        public async Task<DalbeLioPlayInfo> PlayAd(string placement, AdConfig config, DalbeLioPlayInfo info)
+        public async Task<DravatorAdPlayInfo> PlayAd(string placement, AdConfig config, DravatorAdPlayInfo info)
         {
             // Placement is set first so even the not-found result names the requested placement.
             info.Placement = placement;

@@ -1,0 +1,6 @@
+namespace ObleNex.Controllers.ControllerInterfaces
+{
+    internal interface IDatabaseController : IBaseController
+    {
+    }
+}
