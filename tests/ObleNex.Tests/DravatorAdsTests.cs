@@ -40,7 +40,7 @@ namespace ObleNex.Tests
                 DravatorAds.OnInitCompleted -= handler;
             }
 
-            Assert.Equal(new[] { "interstitial", "rewarded", "sleepy" }, completed.Placements.Select(p => p.Name));
+            Assert.Equal(new[] { "interstitial", "rewarded", "non_rewarded" }, completed.Placements.Select(p => p.Name));
             Assert.True(completed.Placements[1].IsIncentivized);
             Assert.Equal(2, completed.Placements[1].MaxHeaderBiddingCache);
             JsonNode config = JsonNode.Parse(RequestsTo("/config").Single().Body);
@@ -81,7 +81,7 @@ namespace ObleNex.Tests
         }
 
         [Fact]
-        public async Task ASleepingPlacementSendsNoAdRequest()
+        public async Task ASleepingPlacementSendsNoAdRequestAndLeavesAPlacementWhoseNameEndsItsOwnAwake()
         {
             await Initialize("app-known");
             var playable = new List<AdPlayableEventArgs>();
@@ -89,11 +89,15 @@ namespace ObleNex.Tests
             DravatorAds.OnAdPlayable += handler;
             try
             {
-                DravatorAds.LoadAd("sleepy");
+                DravatorAds.LoadAd("non_rewarded");
                 await TestSupport.WaitFor(() => playable.Count == 1);
-                DravatorAds.LoadAd("sleepy");
+                DravatorAds.LoadAd("non_rewarded");
                 await TestSupport.WaitFor(() => playable.Count == 2);
                 await Task.Delay(300);
+                Assert.Single(RequestsTo("/ads"));
+
+                DravatorAds.LoadAd("rewarded");
+                await TestSupport.WaitFor(() => RequestsTo("/ads").Count == 2);
             }
             finally
             {
@@ -101,7 +105,8 @@ namespace ObleNex.Tests
             }
 
             Assert.All(playable, args => Assert.False(args.AdPlayable));
-            Assert.Single(RequestsTo("/ads"));
+            Assert.All(playable, args => Assert.Equal("non_rewarded", args.Placement));
+            Assert.Equal("rewarded", (string)JsonNode.Parse(RequestsTo("/ads")[1].Body)["request"]["placements"][0]);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using ObleNex.CrossCuttingConcerns;
+using ObleNex.CrossCuttingConcerns.ServerURLs;
 using ObleNex.Controllers.ControllerInterfaces.Placements;
 using ObleNex.Controllers.Placements;
 using ObleNex.Models;
@@ -153,15 +154,14 @@ namespace ObleNex.Controllers.Placements
             {
                 // Failed asset part downloads for this placement only clear the flag; no playable
                 // event is raised here.
-                if (response.Result == NetworkResultStatus.ERROR && response.OriginalRequest.Group.EndsWith($"_{m_placementModel.Name}_ad_part"))
+                if (response.Result == NetworkResultStatus.ERROR && response.OriginalRequest.Group == RequestController.GetCustomGroupName(InstanceManager.NameSpace, $"_{m_placementModel.Name}_ad_part"))
                 {
                     ResetAdResponse();
                     return;
                 }
                 // Every placement hears every request completion, so responses are filtered by the
-                // group suffix. A name that is a suffix of another placement's name would also
-                // match.
-                if (!response.OriginalRequest.Group.EndsWith($"{m_placementModel.Name}_ad_request"))
+                // whole group name.
+                if (response.OriginalRequest.Group != RequestController.GetCustomGroupName(InstanceManager.NameSpace, $"_{m_placementModel.Name}_ad_request"))
                 {
                     // The response isn't even for us.
                     return;
