@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using AdServerStandIn;
 using Xunit;
@@ -14,6 +16,21 @@ namespace ObleNex.Tests
 {
     internal static class TestSupport
     {
+        /// <summary>
+        /// CsWinRT makes its module object on the first Windows Runtime call. Here, with no COM, the
+        /// constructor throws, and the finalizer of the half-made object throws again on the
+        /// finalizer thread, which ends the test host. An instance made without its constructor and
+        /// with no finalizer takes its place, so each Windows Runtime call still fails and is logged.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void KeepTheWindowsRuntimeModuleFromEndingTheTestHost()
+        {
+            Type moduleType = typeof(WinRT.IObjectReference).Assembly.GetType("WinRT.WinRTModule");
+            object module = RuntimeHelpers.GetUninitializedObject(moduleType);
+            GC.SuppressFinalize(module);
+            moduleType.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, module);
+        }
+
         internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
