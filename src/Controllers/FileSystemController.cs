@@ -24,8 +24,7 @@ namespace ObleNex.Controllers
         {
             try
             {
-                // If initialization throws, the result is never set, so this await never completes
-                // and the false branch is not reached from that path.
+                // If initialization throws, the task holds that exception and this returns false.
                 await m_ready.Task;
                 return true;
             }
@@ -43,8 +42,8 @@ namespace ObleNex.Controllers
         }
 
         /// <summary>
-        /// This is async void so the constructor can start it. Exceptions are only logged, and the
-        /// readiness task is left pending.
+        /// This is async void so the constructor can start it. Exceptions are logged and fault the
+        /// readiness task.
         /// </summary>
         private async void Initialize()
         {
@@ -56,6 +55,7 @@ namespace ObleNex.Controllers
             catch (System.Exception e)
             {
                 Instrumentation.LogException(e, nameof(Initialize));
+                this.m_ready.SetException(e);
             }
         }
     }

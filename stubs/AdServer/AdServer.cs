@@ -126,6 +126,7 @@ document.getElementById('close').onclick = function () { send('mraid://close'); 
             {
                 JsonObject copy = placement.DeepClone().AsObject();
                 copy.Remove("sleep");
+                copy.Remove("no_fill");
                 placements.Add(copy);
             }
 
@@ -155,6 +156,11 @@ document.getElementById('close').onclick = function () { send('mraid://close'); 
             if (placement == null)
             {
                 return NotFound("Unknown placement");
+            }
+
+            if ((bool?)placement["no_fill"] == true)
+            {
+                return Json(new JsonObject { ["ads"] = new JsonArray() });
             }
 
             JsonObject markup;

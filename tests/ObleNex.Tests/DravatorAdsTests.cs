@@ -40,7 +40,7 @@ namespace ObleNex.Tests
                 DravatorAds.OnInitCompleted -= handler;
             }
 
-            Assert.Equal(new[] { "interstitial", "rewarded", "non_rewarded" }, completed.Placements.Select(p => p.Name));
+            Assert.Equal(new[] { "interstitial", "rewarded", "non_rewarded", "unfilled" }, completed.Placements.Select(p => p.Name));
             Assert.True(completed.Placements[1].IsIncentivized);
             Assert.Equal(2, completed.Placements[1].MaxHeaderBiddingCache);
             JsonNode config = JsonNode.Parse(RequestsTo("/config").Single().Body);
@@ -107,6 +107,29 @@ namespace ObleNex.Tests
             Assert.All(playable, args => Assert.False(args.AdPlayable));
             Assert.All(playable, args => Assert.Equal("non_rewarded", args.Placement));
             Assert.Equal("rewarded", (string)JsonNode.Parse(RequestsTo("/ads")[1].Body)["request"]["placements"][0]);
+        }
+
+        [Fact]
+        public async Task AReplyWithNoAdsIsNotPlayableAndTheNextLoadRequestsAgain()
+        {
+            await Initialize("app-known");
+            var playable = new List<AdPlayableEventArgs>();
+            EventHandler<AdPlayableEventArgs> handler = (sender, args) => { lock (playable) { playable.Add(args); } };
+            DravatorAds.OnAdPlayable += handler;
+            try
+            {
+                DravatorAds.LoadAd("unfilled");
+                await TestSupport.WaitFor(() => playable.Count == 1);
+                DravatorAds.LoadAd("unfilled");
+                await TestSupport.WaitFor(() => RequestsTo("/ads").Count == 2);
+            }
+            finally
+            {
+                DravatorAds.OnAdPlayable -= handler;
+            }
+
+            Assert.False(playable[0].AdPlayable);
+            Assert.Equal("unfilled", playable[0].Placement);
         }
 
         [Fact]

@@ -79,6 +79,7 @@ namespace ObleNex.Tests
             Assert.Equal(new[] { "FONT_URL" }, response.CacheableReplacements.Keys);
             Assert.Equal(new[] { "http://h/t0" }, response.Tpats["checkpoint.0"]);
             Assert.False(response.Tpats.ContainsKey("clicked"));
+            Assert.Equal(0, new ParseAdResponseModel("{\"ads\":[]}").GetSleepTimeInSeconds());
         }
 
         [Fact]

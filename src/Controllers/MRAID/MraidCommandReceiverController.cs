@@ -16,11 +16,9 @@ namespace ObleNex.Controllers.MRAID
         /// </summary>
         public bool ProcessReceivedMraidCommand(string fullCommandString, DisplayAdControllerBase displayAdController)
         {
-            if (Uri.IsWellFormedUriString(fullCommandString, UriKind.RelativeOrAbsolute))
+            if (Uri.IsWellFormedUriString(fullCommandString, UriKind.Absolute))
             {
                 var uri = new Uri(fullCommandString);
-                // A relative string passes the well-formed check but makes new Uri throw, since no
-                // base is given.
                 if ("mraid".Equals(uri.Scheme.ToLower()))
                 {
                     Instrumentation.LogMessage($"Received MRAID Command : {uri.ToString()}", nameof(ProcessReceivedMraidCommand));

@@ -57,9 +57,8 @@ namespace ObleNex.Controllers.Placements
                     return false;
                 }
 
-                // Exactly one ready bundle short-circuits the request; with two or more ready
-                // bundles the code falls through to the response checks.
-                if (m_creativeBundleList.GetReadyBundleCount() == 1)
+                // A ready bundle short-circuits the request.
+                if (m_creativeBundleList.GetReadyBundleCount() > 0)
                 {
                     DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs(true, m_placementModel.Name));
                     Instrumentation.LogWarning("{0} already has an ad bundle loaded.", nameof(LoadAd));
@@ -203,6 +202,8 @@ namespace ObleNex.Controllers.Placements
             }
             catch (Exception e)
             {
+                ResetAdResponse();
+                DravatorAds.NotifyAdPlayable(this, new AdPlayableEventArgs((m_creativeBundleList.GetReadyBundleCount() > 0), m_placementModel.Name));
                 Instrumentation.LogException(e, nameof(RequestController_RequestComplete));
             }
         }

@@ -102,7 +102,8 @@ namespace ObleNex.Models.CreativeBundles
         public void Resume()
         {
             // Not locked; the tick reads the flag under the lock, so a change is seen no later
-            // than the next tick.
+            // than the next tick. The wait starts again, so time spent paused doesn't count.
+            this.m_lastCommandTime = DateTime.UtcNow;
             this.m_paused = false;
         }
 

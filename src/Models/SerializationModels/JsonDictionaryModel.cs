@@ -75,9 +75,16 @@ namespace ObleNex.Models.SerializationModels
                     }
                     else if (value.Contains("["))
                     {
-                        // A value containing "[" is parsed as raw JSON and throws if it is not
-                        // valid JSON.
-                        root.Add(key[0], JsonNode.Parse(value));
+                        // A value containing "[" is parsed as raw JSON; if it is not valid JSON it
+                        // is kept as plain text.
+                        try
+                        {
+                            root.Add(key[0], JsonNode.Parse(value));
+                        }
+                        catch (JsonException)
+                        {
+                            root.Add(key[0], value);
+                        }
                     }
                     else
                     {

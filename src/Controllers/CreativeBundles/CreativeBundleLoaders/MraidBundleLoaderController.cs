@@ -36,11 +36,12 @@ namespace ObleNex.Controllers.CreativeBundles.CreativeBundleLoaders
 
         /// <summary>
         /// Groups entries by URL and keeps one per URL, keyed by that URL. For example, {a: u1, b:
-        /// u1, c: u2} becomes {u1: u1, u2: u2}.
+        /// u1, c: u2} becomes {u1: u1, u2: u2}. A null URL, which can't be a key, is left out.
         /// </summary>
         private Dictionary<string, string> RemoveDuplicateUrls(Dictionary<string, string> dict)
         {
             return dict
+                .Where(pair => pair.Value != null)
                 .GroupBy(pair => pair.Value) // Group pairs by their values
                 .ToDictionary(
                     group => group.Key, // Use the value as the key for the new dictionary

@@ -2,6 +2,7 @@ using ObleNex.Public;
 using System;
 using System.Net;
 using System.Net.Http;
+using System.Runtime.CompilerServices;
 
 namespace ObleNex.Models.ServerModels.Requests
 {
@@ -14,6 +15,7 @@ namespace ObleNex.Models.ServerModels.Requests
         static HttpClient httpClient = null;
         static bool s_lastCharlesSetting = DebuggingUtilities.s_useCharlesProxy;
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         internal static HttpClient GetHttpClient()
         {
             // Comparing with the last setting lets the proxy be switched at run time; the old

@@ -269,12 +269,12 @@ namespace ObleNex.Models.ServerModels.Responses.JSON
 
         private JsonObject GetAdsSection()
         {
-            if (m_jsonResponse == null || m_jsonResponse[k_ads] == null)
+            if (m_jsonResponse == null || m_jsonResponse[k_ads] == null || m_jsonResponse[k_ads].AsArray().Count == 0)
             {
                 return null;
             }
 
-            // Only the first ad is read; an empty ads array throws here.
+            // Only the first ad is read; an empty ads array gives null above.
             return m_jsonResponse[k_ads].AsArray()[0].AsObject();
         }
 
