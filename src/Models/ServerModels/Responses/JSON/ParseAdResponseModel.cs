@@ -41,8 +41,8 @@ namespace ObleNex.Models.ServerModels.Responses.JSON
         JsonObject m_adMarkupSection;
 
         /// <summary>
-        /// The markup section is taken once here; if parsing failed or there is no ads array it
-        /// stays null and the getters that use it go through the safe readers.
+        /// The markup section is taken once here; if parsing failed or the ads array is missing or
+        /// empty it stays null and the getters that use it go through the safe readers.
         /// </summary>
         public ParseAdResponseModel(string jsonText) : base(jsonText)
         {
