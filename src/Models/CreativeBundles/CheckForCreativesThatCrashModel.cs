@@ -137,9 +137,9 @@ namespace ObleNex.Models.CreativeBundles
                     }
                 }
             }
-            catch (Exception ex0)
+            catch (Exception ex)
             {
-                Instrumentation.LogException(ex0, "UpdateWithLatestEvent");
+                Instrumentation.LogException(ex, "UpdateWithLatestEvent");
             }
         }
 

@@ -52,7 +52,7 @@ namespace ObleNex.Models.Diagnostics
                     // others.
                     handler(e.SenderType, e);
                 }
-                catch (Exception ex0)
+                catch (Exception)
                 {
                 }
             }

@@ -43,10 +43,10 @@ namespace ObleNex.Models.FileSystem
 
                 return true;
             }
-            catch (Exception ex0)
+            catch (Exception ex)
             {
                 // Any failure returns false, and the folder fields may be left null.
-                Instrumentation.LogException(ex0, "Initialize"); 
+                Instrumentation.LogException(ex, "Initialize"); 
             }             
             return false; 
         }

@@ -68,9 +68,9 @@ namespace ObleNex.Models.FileSystem
                 }
                 return true;
             }
-            catch (Exception ex0)
+            catch (Exception ex)
             {
-                CrossCuttingConcerns.Instrumentation.LogException(ex0, "DeleteAllItemsInFolder");
+                CrossCuttingConcerns.Instrumentation.LogException(ex, "DeleteAllItemsInFolder");
             }
 
             return false;
