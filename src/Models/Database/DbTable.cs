@@ -32,9 +32,6 @@ namespace ObleNex.Models.Database
 
                 foreach (var kvp in m_dict)
                 {
-                    T outRequest = kvp.Value;
-
-
                     // Only NEW requests whose scheduled time has come are returned; entries with a
                     // future When wait.
                     if (kvp.Value.State == NetworkRequestState.NEW)
@@ -54,7 +51,7 @@ namespace ObleNex.Models.Database
             lock (m_dict)
             {
                 // Removal goes by Id, so a clone with the same Id removes the original.
-                m_dict.TryRemove(item.Id, out var itemOuty);
+                m_dict.TryRemove(item.Id, out _);
             }
         }
 

@@ -35,7 +35,7 @@ namespace ObleNex.Models.Diagnostics
 
         internal void RunEventHandlers(DiagnosticLogEvent e)
         {
-            List<EventHandler<DiagnosticLogEvent>> eventListenersCopy = new List<EventHandler<DiagnosticLogEvent>>();
+            List<EventHandler<DiagnosticLogEvent>> eventListenersCopy;
 
             lock (m_syncObject)
             {

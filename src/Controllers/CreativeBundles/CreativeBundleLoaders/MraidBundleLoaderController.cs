@@ -21,8 +21,7 @@ namespace ObleNex.Controllers.CreativeBundles.CreativeBundleLoaders
             : base(adResponse, model, placementName, folderName)
         {
 
-            Dictionary<string, string> urlsDict = new Dictionary<string, string>();
-            urlsDict = GetAllUrls(adResponse, model);
+            Dictionary<string, string> urlsDict = GetAllUrls(adResponse, model);
             // After removing duplicates, each URL is stored under itself as the key, not under its
             // original name.
             urlsDict = RemoveDuplicateUrls(urlsDict);
