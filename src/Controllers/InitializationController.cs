@@ -24,7 +24,7 @@ namespace ObleNex.Controllers
 
         public bool HeartbeatEnabled { get; set; }
 
-        private object s_syncObject = new object();
+        private object m_syncObject = new object();
         private ConfigResponse m_lastConfigResponse = new ConfigResponse();
 
 
@@ -145,14 +145,14 @@ namespace ObleNex.Controllers
         {
             get
             {
-                lock (s_syncObject)
+                lock (m_syncObject)
                 {
                     return m_lastConfigResponse;
                 }
             }
             set
             {
-                lock (s_syncObject)
+                lock (m_syncObject)
                 {
                     m_lastConfigResponse = value;
                 }
@@ -209,7 +209,7 @@ namespace ObleNex.Controllers
         public IDictionary<string, string> GetDataAsDictionary()
         {
             // Same lock as LastConfigResponse, so the read never sees a half-swapped response.
-            lock (s_syncObject)
+            lock (m_syncObject)
             {
                 return new Dictionary<string, string>()
                 {

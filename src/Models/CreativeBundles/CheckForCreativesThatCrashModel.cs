@@ -20,7 +20,7 @@ namespace ObleNex.Models.CreativeBundles
         /// </summary>
         private DateTime m_lastCommandTime = DateTime.UtcNow.AddSeconds(MAX_SECONDS_TO_WAIT_BEFORE_HALT);
        
-        private object s_syncObject = new object();
+        private object m_syncObject = new object();
 
         private const int MAX_SECONDS_TO_WAIT_BEFORE_HALT = 4;
 
@@ -45,7 +45,7 @@ namespace ObleNex.Models.CreativeBundles
         {
             try
             {
-                lock (s_syncObject)
+                lock (m_syncObject)
                 {
                     if (m_enabled == false)
                     {
@@ -91,7 +91,7 @@ namespace ObleNex.Models.CreativeBundles
 
         private void StopMonitoring()
         {
-            lock (s_syncObject)
+            lock (m_syncObject)
             {                
                 m_enabled = false;
                 if (this.m_smartTimer != null)
@@ -116,7 +116,7 @@ namespace ObleNex.Models.CreativeBundles
         {
             try
             {
-                lock (s_syncObject)
+                lock (m_syncObject)
                 {
                     // Any event, even a blank one or one after monitoring stops, counts as a sign
                     // of life.

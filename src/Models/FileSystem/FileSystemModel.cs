@@ -21,11 +21,11 @@ namespace ObleNex.Models.FileSystem
         /// Uses the parameter, not the constructor's namespace. Every start wipes the SDK folder,
         /// so nothing cached survives a restart.
         /// </summary>
-        internal async Task<bool> Initialize(string m_nameSpace)
+        internal async Task<bool> Initialize(string nameSpace)
         {
             try
             {
-                StorageFolder folderSDK = await ApplicationData.Current.LocalFolder.CreateFolderAsync(m_nameSpace, CreationCollisionOption.OpenIfExists);
+                StorageFolder folderSDK = await ApplicationData.Current.LocalFolder.CreateFolderAsync(nameSpace, CreationCollisionOption.OpenIfExists);
                 
                 FolderHandleModel sdkFolder = new FolderHandleModel(folderSDK); 
 
