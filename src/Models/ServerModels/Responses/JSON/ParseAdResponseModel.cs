@@ -256,15 +256,15 @@ namespace ObleNex.Models.ServerModels.Responses.JSON
 
         private JsonObject GetAdMarkupSection()
         {
-            JsonObject sectionDdorHost = GetAdsSection();
+            JsonObject adsSection = GetAdsSection();
 
-            if (sectionDdorHost == null)
+            if (adsSection == null)
             {
                 return null;
             }
 
             // Throws if ad_markup is missing or not an object.
-            return sectionDdorHost[k_adMarkup].AsObject();
+            return adsSection[k_adMarkup].AsObject();
         }
 
         private JsonObject GetAdsSection()

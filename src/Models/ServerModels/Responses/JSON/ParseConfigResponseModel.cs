@@ -124,10 +124,7 @@ namespace ObleNex.Models.ServerModels.Responses.JSON
 
         internal bool GetDisableAdId()
         {
-            var section = GetMainSection();
-            bool disableAdId = SafelyGetBoolValue(section, k_disable_ad_id);
-
-            return disableAdId;
+            return SafelyGetBoolValue(GetMainSection(), k_disable_ad_id);
         }
 
         /// <summary>
@@ -135,10 +132,7 @@ namespace ObleNex.Models.ServerModels.Responses.JSON
         /// </summary>
         internal bool GetHeartbeatEnabled()
         {
-            var section = GetTemplateSection();
-            bool disableAdId = SafelyGetBoolValue(section, k_hearbeat_check_enabled);
-
-            return disableAdId;
+            return SafelyGetBoolValue(GetTemplateSection(), k_hearbeat_check_enabled);
         }
 
         /// <summary>
@@ -147,18 +141,12 @@ namespace ObleNex.Models.ServerModels.Responses.JSON
         /// </summary>
         internal string GetLogEndpoint()
         {
-            var section = GetEndpointSection();
-            string logEndpoint = SafelyGetStringValue(section, k_log);
-
-            return logEndpoint;
+            return SafelyGetStringValue(GetEndpointSection(), k_log);
         }
 
         internal string GetNewEndpoint()
         {
-            var section = GetEndpointSection();
-            string newEndpoint = SafelyGetStringValue(section, k_new);
-
-            return newEndpoint;
+            return SafelyGetStringValue(GetEndpointSection(), k_new);
         } 
         
         /// <summary>
@@ -166,26 +154,17 @@ namespace ObleNex.Models.ServerModels.Responses.JSON
         /// </summary>
         internal string GetEarlyRewardEndpoint()
         {
-            var section = GetEndpointSection();
-            string heartbeatEndpoint = SafelyGetStringValue(section, k_ri);
-
-            return heartbeatEndpoint;
+            return SafelyGetStringValue(GetEndpointSection(), k_ri);
         }
         
         internal string GetSdkBiEndpoint()
         {
-            var section = GetEndpointSection();
-            string heartbeatEndpoint = SafelyGetStringValue(section, k_sdk_bi);
-
-            return heartbeatEndpoint;
+            return SafelyGetStringValue(GetEndpointSection(), k_sdk_bi);
         }
 
         internal string GetAdEndpoint()
         {
-            var section = GetEndpointSection();
-            string adEndpoint = SafelyGetStringValue(section, k_ads);
-
-            return adEndpoint;
+            return SafelyGetStringValue(GetEndpointSection(), k_ads);
         }
 
         private JsonObject GetEndpointSection()
