@@ -28,7 +28,7 @@ namespace ObleNex.Controllers
 
             // Create the grid and add it as the content of the Page
             var grid = new Grid();
-            grid.Background = new SolidColorBrush(Windows.UI.Color.FromArgb(255, 0, 0, 0));
+            grid.Background = new SolidColorBrush(Microsoft.UI.Colors.Black);
             grid.BorderBrush = new SolidColorBrush(Microsoft.UI.Colors.Black);
             m_page.Content = grid;
 
