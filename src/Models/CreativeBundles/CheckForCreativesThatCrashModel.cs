@@ -10,7 +10,7 @@ namespace ObleNex.Models.CreativeBundles
     /// </summary>
     internal class CheckForCreativesThatCrashModel
     {
-        private DisplayAdController m_displayAdControllerBase;
+        private DisplayAdControllerBase m_displayAdControllerBase;
 
         private bool m_detectedVideoIsOk;
         
@@ -32,7 +32,7 @@ namespace ObleNex.Models.CreativeBundles
 
         public CheckForCreativesThatCrashModel(Controllers.DisplayAdControllerBase displayAdControllerBase) 
         {
-            m_displayAdControllerBase = (DisplayAdController)displayAdControllerBase;
+            m_displayAdControllerBase = displayAdControllerBase;
 
             this.m_smartTimer = new SmartTimer(Constants.CHECK_FOR_BAD_CREATIVES_WAIT, this.M_timer_Tick);
         }
