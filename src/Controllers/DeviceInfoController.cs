@@ -44,7 +44,7 @@ namespace ObleNex.Controllers
                 { "device[ext][zenteza][windows][battery_state]", m_deviceInfo.BatteryState },
                 { "device[ext][zenteza][windows][battery_saver_enabled]", m_deviceInfo.BatterySaverEnabledStatus },
                 { "device[ext][zenteza][windows][battery_level]", m_deviceInfo.BatteryLevel },
-                { "device[ext][zenteza][windows][storage_bytes_available]", m_deviceInfo.FreeSpc.ToString() },
+                { "device[ext][zenteza][windows][storage_bytes_available]", m_deviceInfo.FreeSpace.ToString() },
                 { "device[ext][zenteza][windows][time_zone]", m_deviceInfo.TimeZone },
                 { "device[ext][zenteza][windows][os_name]", m_deviceInfo.OsName },
             };

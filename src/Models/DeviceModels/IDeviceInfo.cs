@@ -29,7 +29,7 @@ namespace ObleNex.Models.DeviceModels
         /// <summary>
         /// Free storage space, unsigned.
         /// </summary>
-        UInt64 FreeSpc { get; }
+        UInt64 FreeSpace { get; }
 
         string BatteryLevel { get; }
 
